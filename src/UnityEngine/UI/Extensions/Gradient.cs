@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+namespace UnityEngine.UI.Extensions
+{
+	public enum GradientMode { Global, Local }
+	public enum GradientDir { Vertical, Horizontal, DiagonalLeftToRight, DiagonalRightToLeft }
+}
