@@ -1,5 +1,3 @@
-using H.Framework.Animations;
-using H.Framework.DataEntity;
 
 namespace H.Framework.Windows
 {

@@ -83,12 +83,12 @@ namespace H.Games.Tower
             playerSaveController.AddCurrency(currency);
         }
 
-        public bool CanBuyPowerup(PowerUpType type, int usageCount)
+        public bool CanBuyPowerup(PowerUpType type, int usageCount = 0)
         {
             return GetPowerUpCost(type, usageCount) <= playerSaveController.GetCurrency();
         }
 
-        public int GetPowerUpCost(PowerUpType type, int usageCount)
+        public int GetPowerUpCost(PowerUpType type, int usageCount = 0)
         {
             // Cost is constant plus a linear term plus costModifier^usageCount, the power term
             // counting only above 1. With constant 100, addition 50, modifier 2 and usage 3: 100 +
@@ -97,7 +97,7 @@ namespace H.Games.Tower
                 ((int)Mathf.Pow(powerUpCostsDictionary[type].costModifier, usageCount) > 1 ? (int)Mathf.Pow(powerUpCostsDictionary[type].costModifier, usageCount) : 0);
         }
 
-        public bool BuyPowerUp(PowerUpType type, int usageCount)
+        public bool BuyPowerUp(PowerUpType type, int usageCount = 0)
         {
             if (CanBuyPowerup(type, usageCount))
             {

@@ -6,21 +6,6 @@ using UnityEngine;
 
 namespace H.Games.Tower
 {
-    [Serializable]
-    public class FlagComboParameters
-    {
-        public int segmentBetweenCount;
-        public int perfectFlagsToComboCount;
-    }
-
-    public struct FlagComboStatus
-    {
-        public bool flagAchieved;
-        public int perfectFlagCount;
-        public bool perfectFlagAchieved;
-        public bool comboAchieved;
-    }
-
     /// <summary>
     /// Tracks the history of moves, newest on top, to decide flags every segmentBetweenCount moves
     /// and combos from consecutive perfect flag groups.

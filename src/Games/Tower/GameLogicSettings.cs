@@ -7,17 +7,6 @@ namespace H.Games.Tower
     /// field.
     /// </summary>
     [System.Serializable]
-    public struct MoveComboParameters
-    {
-        public int perfectMovesToCombo;
-        public int startingComboModifier;
-        public int comboModifierPerMove;
-        public float defaultComboTime;
-        public float comboTimeDropFactor;
-        public float miniumComboTime;
-    }
-
-    [System.Serializable]
     public struct FlagComboParameters
     {
         public int segmentBetweenCount;

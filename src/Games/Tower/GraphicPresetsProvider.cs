@@ -19,7 +19,7 @@ namespace H.Games.Tower
 
         private void Awake()
         {
-            BriroVik.Windows.OnVanityItemButtonClick += OnVanityItemClick;
+            HCommon.Windows.OnVanityItemButtonClick += OnVanityItemClick;
             // Chosen in Awake so preset is set before WeatherController reads it in Start.
             ChoseSet(PlayerSaveController.GetInstance().GetSelectedSet());
         }
@@ -67,7 +67,7 @@ namespace H.Games.Tower
         {
             if (!isQuitting)
             {
-                BriroVik.Windows.OnVanityItemButtonClick -= OnVanityItemClick;
+                HCommon.Windows.OnVanityItemButtonClick -= OnVanityItemClick;
             }
         }
     }

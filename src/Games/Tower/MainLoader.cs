@@ -10,8 +10,8 @@ namespace H.Games.Tower
         private void Load()
         {
             Application.targetFrameRate = 60;
-            BriroVik.Game.GameStart();
-            BriroVik.Save.GetGameWallet();
+            HCommon.Game.GameStart();
+            HCommon.Save.GetGameWallet();
             LoadScenes();
         }
 

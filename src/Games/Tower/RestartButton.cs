@@ -1,7 +1,6 @@
 namespace H.Games.Tower
 {
 	using H.Common;
-	using SpaceShip;
 	using UnityEngine;
 	using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using H.Core;
 using H.Games.Tower;
 using DG.Tweening;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using H.Core;
 using H.Games.Tower;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ namespace H.Games.Tower
 	using H.Common;
 	using UnityEngine;
 	using UnityEngine.UI;
-	using SpaceShip;
 
 	/// <summary>
 	/// Buys and triggers the slow-down power-up, showing its next cost and a draining shade while

@@ -1,5 +1,4 @@
 using System.Linq;
-using Com.LuisPedroFonseca.ProCamera2D;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Events;
-using H.Controllers;
 using H.Common;
-using H.Core;
 using DG.Tweening;
 using Random = UnityEngine.Random;
-using H.Views;
 
 /*
     StarterUpsPanelView class.

@@ -1,4 +1,3 @@
-using H.Controllers;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

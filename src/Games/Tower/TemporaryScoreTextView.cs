@@ -1,4 +1,3 @@
-using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

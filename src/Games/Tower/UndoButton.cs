@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using H.Common;
-using H.Controllers;
 
 /*
 UndoButton class. 

@@ -1,5 +1,4 @@
 using H.Common;
-using Com.LuisPedroFonseca.ProCamera2D;
 
 namespace H.Games.Tower
 {
