@@ -70,6 +70,8 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
+        public static GameObject Find(string name) => EngineHost.Live.Find(go => go.name == name && go.activeInHierarchy);
+
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
