@@ -171,6 +171,7 @@ namespace Tower.Example
                 $"speed={top.moveSpeed:F2}",
                 $"moving {Segment(top)}",
                 $"base {Segment(below)}",
+                $"camera={Camera.main.transform.position.y:F2}",
                 $"timeScale={Time.timeScale:F2}",
                 $"window={(window == null ? "-" : window.type.ToString())}",
                 $"paused={gameplay.isGameplayStarted && gameplay.isActive && !input.isActive}",

@@ -161,6 +161,7 @@ namespace H.Games.Tower
             {
                 // Losing plays the clip, then notifies local listeners, then HCommon.
                 soundController.PlayGameOverClip();
+                isGameplayEnded = true;
 
                 if (GameplayLost != null) { GameplayLost(); }
                 HCommon.Game.GameLost();
