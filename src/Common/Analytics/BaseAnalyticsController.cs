@@ -16,7 +16,7 @@ namespace H.Common.Analytics
         /// </summary>
         protected void CheckForOtherInstances<T>() where T : BaseAnalyticsController
         {
-            if (Active is T && Active != this)
+            if (Active != null && Active is T && Active != this)
             {
                 Destroy(gameObject);
                 return;
