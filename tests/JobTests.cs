@@ -312,5 +312,184 @@ namespace Tower.Tests
             Assert.Equal("Start", Window);
             Assert.Equal(2, Segments.Count);
         }
+    
+        [Fact]
+        public void Saves_are_files_with_a_cloud_copy_merged_on_load_and_written_when_the_game_ends()
+        {
+            using var play = new Play();
+            string local = Path.Combine(play.Folder, "playerSaves", "local", "games", "tower");
+            string cloud = Path.Combine(play.Folder, "cloud", "playerSaves", "local", "games", "tower", "save.json");
+            play.Begin(1f);
+            Assert.Equal(1, HCommon.Save.GetGameSave<TowerSaveData>().GetGamesPlayed());
+            play.DropAt(3.3f);
+            Assert.Equal("1", Text("BestScore"));
+            Assert.Contains("\"bestScore\":1", File.ReadAllText(cloud));
+            Assert.Contains($"\"GameCurrency\":{HCommon.Shop.GetSoftCurrency()}", File.ReadAllText(Path.Combine(local, "wallet.json")));
+            Assert.Contains("\"gamesLost\":1", File.ReadAllText(Path.Combine(local, "statistics.json")));
+
+            File.WriteAllText(cloud, "{\"bestScore\":9,\"bestFloor\":2,\"gamesPlayed\":1}");
+            play.Reopen();
+            Assert.Equal(9, Get<PlayerSaveController>().GetBestScore());
+            Assert.Equal(3, Get<PlayerSaveController>().GetBestFloor());
+            File.Delete(Path.Combine(local, "save.json"));
+            play.Do("quit");
+            Assert.Contains("\"bestFloor\":3", File.ReadAllText(Path.Combine(local, "save.json")));
+            Assert.Contains("\"bestScore\":9", File.ReadAllText(Path.Combine(local, "save.json")));
+        }
+
+        [Fact]
+        public void Customization_lists_the_presets_and_a_choice_switches_the_next_floors()
+        {
+            using var play = new Play();
+            play.Do("customize");
+            Assert.Equal("Customization", Window);
+            Assert.Equal(1, play.Count("Customization Presets: [0] 1"));
+            play.Do("select Presets 1");
+            Assert.Equal(1, Get<GraphicPresetsProvider>().preset.id);
+            Assert.Equal("1", HCommon.Save.GetGameSave<TowerSaveData>().selectedItemId);
+            play.Do("select Presets x");
+            Assert.Equal(1, play.Count("Error: Wrong vanity itemid: x"));
+            Assert.Equal(1, Get<GraphicPresetsProvider>().preset.id);
+            play.Do("close");
+            play.Begin(1f);
+            Assert.Contains(Below.GetComponent<SpriteRenderer>().color, Get<GraphicPresetsProvider>().preset.coreColors);
+            Assert.StartsWith("edgeL1", Children(Below).First(t => t.name == "edge0").GetComponent<SpriteRenderer>().sprite.name);
+        }
+
+        [Fact]
+        public void Decoration_colours_runs_and_adds_edges_roofs_windows_bricks_finishers_and_supports()
+        {
+            using var play = new Play();
+            play.Begin(0.4f);
+            for (int i = 0; i < 9; i++) play.DropAt(i % 3 == 0 ? 0f : 0.2f);
+            var floors = Segments.Skip(1).Reverse().Skip(1).ToList();
+            var preset = Get<GraphicPresetsProvider>().preset;
+            Assert.All(floors, f => Assert.Equal(new[] { "edge0", "edge1" }, Children(f).Where(t => t.name.StartsWith("edge")).Select(t => t.name)));
+            Assert.All(floors, f => Assert.Contains(f.GetComponent<SpriteRenderer>().color, preset.coreColors));
+            for (int i = 1; i < floors.Count; i++)
+            {
+                bool overhang = floors[i].transform.position.x != floors[i - 1].transform.position.x;
+                Assert.Equal(overhang, floors[i].GetComponentInChildren<SegmentRoof>() != null);
+            }
+            var finished = floors.Where(f => f.GetComponentInChildren<SegmentFinisher>().sprite == preset.finisher).ToList();
+            Assert.NotEmpty(finished);
+            Assert.All(finished.Where(f => f != floors.Last()), f => Assert.NotEqual(f.GetComponent<SpriteRenderer>().color, floors[floors.IndexOf(f) + 1].GetComponent<SpriteRenderer>().color));
+            Assert.Contains(floors, f => f.GetComponentInChildren<SegmentWindow>() != null);
+            Assert.Contains(floors, f => f.GetComponentInChildren<SegmentBricks>() != null);
+            play.DropAt(3f);
+            play.Do("continue");
+            Assert.Equal(2, Below.GetComponentsInChildren<SegmentSupport>().Length);
+        }
+
+        [Fact]
+        public void Weather_blends_the_presets_by_the_camera_height()
+        {
+            using var play = new Play();
+            play.Do("wait 3");
+            float t = Camera.main.transform.position.y / 30f;
+            var rain = Find("RainParticles").GetComponent<ParticleSystem>();
+            Assert.True(rain.isPlaying);
+            Assert.Equal(200f * 0.8f * t, rain.emission.rateOverTime.constant, 0);
+            Assert.False(Find("StarParticles").GetComponent<ParticleSystem>().isPlaying);
+            Assert.Equal(Mathf.Lerp(1f, 0.3f, t) * 0.8f, Find("City").GetComponent<AudioSource>().volume, 2);
+            Color sky = Camera.main.backgroundColor;
+            Assert.InRange(sky.r, 0.35f, 0.6f);
+            play.Do("wait 10");
+            Assert.InRange(play.Count("[audio] thunder"), 1, 10);
+        }
+
+        [Fact]
+        public void Camera_follows_the_tower_after_a_delay_and_scrolls_by_drag_after_a_loss()
+        {
+            using var play = new Play();
+            play.Begin(0f);
+            for (int i = 0; i < 9; i++) play.DropAt(0f);
+            play.Do("wait 2");
+            float before = Camera.main.transform.position.y;
+            play.DropAt(0f);
+            Assert.Equal(before, Camera.main.transform.position.y, 1);
+            play.Do("wait 2");
+            Assert.InRange(Camera.main.transform.position.y, before + 0.5f, Segments.Count - 4 + 0.01f);
+            float far = Find("FarCity").transform.position.y;
+            Assert.Equal(4f * 0.2f + 5f * 0.8f + (Camera.main.transform.position.y - 5f) * 0.8f, far, 1);
+
+            play.DropAt(1.5f);
+            play.DropAt(2.6f);
+            Assert.Equal("InGameContinue", Window);
+            play.Do("drag 3000");
+            play.Do("wait 1");
+            Assert.Equal(5f, Camera.main.transform.position.y, 2);
+            play.Do("drag -3000");
+            play.Do("wait 1");
+            Assert.Equal(Segments.Count - 4f, Camera.main.transform.position.y, 2);
+        }
+
+        [Fact]
+        public void Audio_pitch_follows_the_time_scale_and_perfect_drops()
+        {
+            using var play = new Play(coins: 50);
+            play.Begin(0f);
+            play.DropAt(0f);
+            play.DropAt(0f);
+            Assert.Equal(1.1f, Find("Perfect").GetComponent<AudioSource>().pitch, 2);
+            play.Do("slow");
+            for (int frame = 0; frame < 120 && Time.timeScale > 0.5f; frame++) EngineHost.Step();
+            EngineHost.Step();
+            Assert.Equal(Math.Min(Time.timeScale + 0.2f, 1f), Find("Sfx").GetComponent<AudioSource>().pitch, 1);
+        }
+
+        [Fact]
+        public void Analytics_events_carry_the_tower_parameters_to_each_receiver()
+        {
+            using var play = new Play(coins: 50, best: 1);
+            play.Do("headstart");
+            foreach (string receiver in new[] { "HBI", "Firebase", "AppsFlyer" })
+            {
+                Assert.Equal(1, play.Count($"[{receiver}] headstart_activated {{value=10, st1=gameplay, st2=menu_addons, chips=40, games=0, best_score=1, game_starts=2, games_lost=0}}"));
+            }
+            play.Do("wait 1.1");
+            play.Do("tap");
+            Assert.Single(play.Log, line => line.StartsWith("[HBI] gameplay_start") && line.Contains("games=1, best_score=1"));
+        }
+
+        [Fact]
+        public void Other_buttons_open_settings_and_shop_and_the_hub_button_is_gone()
+        {
+            using var play = new Play();
+            Assert.Null(Find("BackToHub"));
+            play.Do("options");
+            Assert.Equal("Settings", Window);
+            play.Do("close");
+            play.Do("shop");
+            Assert.Equal("InGameCurrencyShop", Window);
+            play.Do("close");
+            int logged = play.Log.Count;
+            Assert.Null(play.Do("leaderboards"));
+            Assert.Null(play.Do("share"));
+            Assert.Equal("Start", Window);
+            Assert.All(play.Log.Skip(logged), line => Assert.StartsWith("[audio] buttonClick", line));
+        }
+
+        [Fact]
+        public void Menus_follow_the_game()
+        {
+            using var play = new Play(best: 1);
+            Assert.NotNull(Find("StarterPanel"));
+            play.Begin(1f);
+            play.Do("wait 1.2");
+            Assert.Null(Find("StarterPanel"));
+            Assert.Null(Find("Tutorial"));
+            Assert.Equal(-1400f, Find("BottomPanel").transform.localPosition.y, 0);
+            Assert.Equal(new Vector2(1f, 1f), (Vector2)Find("PowerUpPanel").transform.localScale);
+            Assert.Equal("+1", UnityEngine.Object.FindObjectOfType<TemporaryScoreNumberView>().GetComponentInChildren<Text>().text);
+
+            play.DropAt(3.3f);
+            play.Do("wait 1");
+            Assert.Equal(-700f, Find("BottomPanel").transform.localPosition.y, 0);
+            Assert.Equal(0f, Find("PowerUpPanel").transform.localScale.y, 2);
+            Assert.Equal(1f, Find("Share").GetComponent<Image>().color.a);
+            Assert.Equal(0f, Find("Options").GetComponent<Image>().color.a);
+            Assert.Equal(0f, Find("Play").GetComponent<Image>().color.a);
+        }
     }
 }

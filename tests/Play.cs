@@ -46,6 +46,7 @@ namespace Tower.Tests
         public static Play Current;
         public static SegmentMover Top => Segments.Peek();
         public static SegmentMover Below => Segments.Skip(1).First();
+        public static IEnumerable<Transform> Children(Component c) => c.GetComponentsInChildren<Transform>().Where(t => t.parent == c.transform);
         public static float Width(SegmentMover segment) => segment.transform.localScale.x * segment.size;
         public static string Window => HCommon.Windows.Current?.type.ToString();
         public int Count(string text, int skip = 0) => Log.Skip(skip).Count(line => line.Contains(text));
