@@ -327,13 +327,13 @@ namespace Tower.Tests
             Assert.Contains($"\"GameCurrency\":{HCommon.Shop.GetSoftCurrency()}", File.ReadAllText(Path.Combine(local, "wallet.json")));
             Assert.Contains("\"gamesLost\":1", File.ReadAllText(Path.Combine(local, "statistics.json")));
 
-            File.WriteAllText(cloud, "{\"bestScore\":9,\"bestFloor\":2,\"gamesPlayed\":1}");
+            File.WriteAllText(cloud, "{\"bestScore\":9,\"bestFloor\":7,\"gamesPlayed\":1}");
             play.Reopen();
             Assert.Equal(9, Get<PlayerSaveController>().GetBestScore());
-            Assert.Equal(3, Get<PlayerSaveController>().GetBestFloor());
+            Assert.Equal(7, Get<PlayerSaveController>().GetBestFloor());
             File.Delete(Path.Combine(local, "save.json"));
             play.Do("quit");
-            Assert.Contains("\"bestFloor\":3", File.ReadAllText(Path.Combine(local, "save.json")));
+            Assert.Contains("\"bestFloor\":7", File.ReadAllText(Path.Combine(local, "save.json")));
             Assert.Contains("\"bestScore\":9", File.ReadAllText(Path.Combine(local, "save.json")));
         }
 
@@ -407,7 +407,7 @@ namespace Tower.Tests
             play.Do("wait 2");
             float before = Camera.main.transform.position.y;
             play.DropAt(0f);
-            Assert.Equal(before, Camera.main.transform.position.y, 1);
+            Assert.Equal(before, Camera.main.transform.position.y, 2);
             play.Do("wait 2");
             Assert.InRange(Camera.main.transform.position.y, before + 0.5f, Segments.Count - 4 + 0.01f);
             float far = Find("FarCity").transform.position.y;

@@ -180,6 +180,11 @@ namespace Tower.Tests
             local.MergeSave(null);
             Assert.Equal(10, local.GetBestScore());
             Assert.Equal(8, local.bestFloor);
+            cloud.SetBestScore(20, false);
+            cloud.bestFloor = 2;
+            local.MergeSave(cloud);
+            Assert.Equal(20, local.GetBestScore());
+            Assert.Equal(8, local.bestFloor);
         }
 
         [Fact]

@@ -67,7 +67,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public void SetColor(string propertyName, Color color) => colors[propertyName] = color;
-        public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out Color c) ? c : Color.white;
     }
 
     public class Renderer : Component

@@ -1,7 +1,7 @@
 // Stand-in for the game engine's player loop (UnityEngine). The host program registers the scenes
 // in build order and drives the frames one fixed step (1/60 s) at a time; this class does the
 // engine's part: scene loads, Awake/OnEnable/Start/Update, Invoke timers, coroutines,
-// OnBecameInvisible, destruction at the frame's end, application pause and quit.
+// OnBecameInvisible, destruction at the frame's end and the application's quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,7 +48,7 @@ namespace UnityEngine
             Live.Clear(); behaviours.Clear(); Cameras.Clear(); scenes.Clear(); pendingLoads.Clear();
             invokes.Clear(); coroutines.Clear(); pendingDestroy.Clear(); deferred.Clear();
             deferDepth = activeScene = lastHandle = loadingScene = 0;
-            Time.timeScale = 1f; Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0;
+            Time.timeScale = 1f; Time.time = 0; Time.unscaledTime = 0;
             quitPending = HasQuit = false;
         }
 
@@ -104,18 +104,12 @@ namespace UnityEngine
             ProcessDestroys();
             Time.time += Time.deltaTime;
             Time.unscaledTime += FrameTime;
-            Time.frameCount++;
             if (quitPending && !HasQuit) Quit();
         }
 
         public static void Run(float seconds)
         {
             for (int i = 0, n = (int)Math.Round(seconds / FrameTime); i < n && !HasQuit; i++) Step();
-        }
-
-        public static void ApplicationPause(bool paused)
-        {
-            foreach (MonoBehaviour mb in behaviours.Where(b => !b.destroyed).ToList()) Call(mb, "OnApplicationPause", paused);
         }
 
         /// <summary>Quits as the engine does: OnApplicationQuit to every script, then every object goes.</summary>

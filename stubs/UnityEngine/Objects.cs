@@ -197,7 +197,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
     }
 
     public class Transform : Component
