@@ -407,7 +407,7 @@ namespace Tower.Tests
             play.Do("wait 2");
             float before = Camera.main.transform.position.y;
             play.DropAt(0f);
-            Assert.Equal(before, Camera.main.transform.position.y, 2);
+            Assert.InRange(Camera.main.transform.position.y, before - 0.01f, before + 0.01f);
             play.Do("wait 2");
             Assert.InRange(Camera.main.transform.position.y, before + 0.5f, Segments.Count - 4 + 0.01f);
             float far = Find("FarCity").transform.position.y;
