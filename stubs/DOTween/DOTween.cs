@@ -23,7 +23,7 @@ namespace DG.Tweening
         internal float delay, duration, elapsed;
         internal int loops = 1;
         internal LoopType loopType;
-        internal bool unscaled, started, done, nested;
+        internal bool unscaled, started, done;
         internal TweenCallback onComplete;
 
         internal float Span => loops < 0 || loops == int.MaxValue ? float.PositiveInfinity : delay + duration * loops;
@@ -130,7 +130,6 @@ namespace DG.Tweening
 
         Sequence Insert(float at, Tween t)
         {
-            t.nested = true;
             DOTween.Remove(t);
             children.Add((at, t));
             lastStart = at;

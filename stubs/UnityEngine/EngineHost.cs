@@ -140,8 +140,6 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
 
-        internal static void Send(MonoBehaviour mb, string name) => Call(mb, name);
-
         internal static void Added(Component c)
         {
             if (c is Camera camera) Cameras.Add(camera);

@@ -148,7 +148,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in Tree(false).ToList())
                 foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-                    EngineHost.Send(mb, methodName);
+                    EngineHost.Call(mb, methodName);
         }
     }
 
