@@ -40,8 +40,9 @@ namespace H.Common
         {
             string path = paths[save];
             string json = JsonUtility.ToJson(save);
-            Directory.CreateDirectory(Path.GetDirectoryName(FileOf(path)));
-            File.WriteAllText(FileOf(path), json);
+            string file = FileOf(path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, json);
             if (!locally && !save.IsLocal)
             {
                 CloudStorage.Upload(path, json);
@@ -71,9 +72,10 @@ namespace H.Common
             }
 
             T save = ScriptableObject.CreateInstance<T>();
-            if (File.Exists(FileOf(path)))
+            string file = FileOf(path);
+            if (File.Exists(file))
             {
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(FileOf(path)), save);
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), save);
             }
             string cloudJson = save.IsLocal ? null : CloudStorage.Download(path);
             if (cloudJson != null)
