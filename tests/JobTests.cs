@@ -338,7 +338,7 @@ namespace Tower.Tests
         }
 
         [Fact]
-        public void Customization_lists_the_presets_and_a_choice_switches_the_next_floors()
+        public void Customization_lists_the_presets_a_choice_switches_the_next_floors_and_an_unlisted_id_is_not_saved()
         {
             using var play = new Play();
             play.Do("customize");
@@ -348,7 +348,10 @@ namespace Tower.Tests
             Assert.Equal(1, Get<GraphicPresetsProvider>().preset.id);
             Assert.Equal("1", HCommon.Save.GetGameSave<TowerSaveData>().selectedItemId);
             play.Do("select Presets x");
-            Assert.Equal(1, play.Count("Error: Wrong vanity itemid: x"));
+            Assert.Equal(1, Get<GraphicPresetsProvider>().preset.id);
+            play.Reopen();
+            play.Do("customize");
+            Assert.Equal(1, play.Count("Customization Presets: 0 [1]"));
             Assert.Equal(1, Get<GraphicPresetsProvider>().preset.id);
             play.Do("close");
             play.Begin(1f);

@@ -113,12 +113,19 @@ namespace H.Framework.Windows
             }
         }
 
-        public void Select(string category, string id)
+        /// <summary>
+        /// Chooses one of the items the customization window lists; returns false, raising nothing,
+        /// for an item it does not list.
+        /// </summary>
+        public bool Select(string category, string id)
         {
-            if (type == WindowType.Customization)
+            if (type == WindowType.Customization
+                && HCommon.Config.GetGameConfig().VanityItems.TryGetValue(category, out List<string> ids) && ids.Contains(id))
             {
                 HCommon.Windows.RaiseVanityItemButtonClick(category, id);
+                return true;
             }
+            return false;
         }
 
         public void Close()
