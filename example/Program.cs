@@ -17,7 +17,11 @@ namespace Tower.Example
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--saves") saves = args[i + 1];
-                else if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
+                else if (args[i] == "--seed" && !int.TryParse(args[i + 1], out seed))
+                {
+                    Console.Error.WriteLine("usage: dotnet run --project example -- [--saves FOLDER] [--seed N]");
+                    return 2;
+                }
             }
             Application.logMessageReceived += (message, stackTrace, type) =>
                 Console.WriteLine(type == LogType.Log ? $"  {message}" : $"  {type}: {message}");

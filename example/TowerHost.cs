@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using H;
 using H.Common;
+using H.Framework.Windows;
 using H.Games.Tower;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -56,21 +57,28 @@ namespace Tower.Example
             switch (command)
             {
                 case "wait":
-                    EngineHost.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                    float seconds = 1f;
+                    if (words.Length > 1 && !TryNumber(words[1], out seconds)) return "usage: wait S";
+                    EngineHost.Run(seconds);
                     return null;
                 case "tap": answer = Tap(); break;
                 case "pause": answer = Click(HCommon.GameplayInterface.PauseButton); break;
                 case "resume": answer = OnWindow(w => w.Resume()); break;
                 case "continue": answer = OnWindow(w => w.Continue()); break;
                 case "restart": answer = OnWindow(w => w.Restart()); break;
-                case "close": answer = OnWindow(w => w.Close()); break;
+                case "close":
+                    if (HCommon.Windows.Current?.type == WindowType.Start) return "the start window has no close button: tap to start";
+                    answer = OnWindow(w => w.Close());
+                    break;
                 case "select":
                     if (words.Length < 3) return "usage: select CATEGORY ID";
-                    answer = OnWindow(w => w.Select(words[1], words[2]));
+                    bool listed = true;
+                    answer = OnWindow(w => listed = w.Select(words[1], words[2]))
+                        ?? (listed ? null : $"the window lists no {words[1]} item {words[2]}");
                     break;
                 case "drag":
-                    if (words.Length < 2) return "usage: drag DY";
-                    answer = Drag(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    if (words.Length < 2 || !TryNumber(words[1], out float dy)) return "usage: drag DY";
+                    answer = Drag(dy);
                     break;
                 case "quit":
                     EngineHost.Quit();
@@ -84,6 +92,9 @@ namespace Tower.Example
             EngineHost.Step();
             return answer;
         }
+
+        static bool TryNumber(string word, out float number) =>
+            float.TryParse(word, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number);
 
         static void Send<T>(GameObject target, Action<T, PointerEventData> handler, PointerEventData data)
         {
