@@ -51,13 +51,14 @@ namespace Tower.Tests
         public static string Window => HCommon.Windows.Current?.type.ToString();
         public int Count(string text, int skip = 0) => Log.Skip(skip).Count(line => line.Contains(text));
 
-        /// <summary>Waits frame by frame until the moving floor is off its base by about dx, then taps.</summary>
+        /// <summary>Waits frame by frame until the moving floor is off its base by about dx (half a frame's move at most), then taps.</summary>
         public void DropAt(float dx)
         {
             SegmentMover moving = Top;
             for (int frame = 0; frame < 1200; frame++)
             {
-                if (Top == moving && moving.isActive && Math.Abs(Math.Abs(moving.transform.position.x - Below.transform.position.x) - dx) <= 0.026f)
+                float tolerance = Math.Max(0.026f, moving.moveSpeed * Time.deltaTime / 2f);
+                if (Top == moving && moving.isActive && Math.Abs(Math.Abs(moving.transform.position.x - Below.transform.position.x) - dx) <= tolerance)
                 {
                     Do("tap");
                     EngineHost.Step();
