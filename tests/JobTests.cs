@@ -117,7 +117,7 @@ namespace Tower.Tests
                 speeds.Add(Top.moveSpeed);
                 play.DropAt(0.5f);
             }
-            Assert.Equal(new[] { !right, right, !right }, sides.Take(3));
+            Assert.Equal(new[] { !right, !right, right, !right }, sides);
             Assert.Equal(new[] { 3f, 3f, 3f, 3.2f }, speeds);
         }
 

@@ -113,6 +113,7 @@ namespace Tower.Tests
             Assert.Equal(3f * 1.2f, progression.GetParameters().speed, 4);
             progression.UndoPlayerMovement();
             progression.UndoPlayerMovement();
+            progression.UndoPlayerMovement();
             Assert.Equal(3f, progression.GetParameters().speed);
         }
 

@@ -91,9 +91,9 @@ namespace H.Games.Tower
 
         public void UndoPlayerMovement()
         {
-            // An undo after every entry has been popped does nothing, but the next Peek would then
-            // fail until a movement is recorded.
-            if (difficultyHistory.Count == 0) return;
+            // The initial entry is never popped, so GetParameters and CalculateNewSpeed can still
+            // Peek.
+            if (difficultyHistory.Count <= 1) return;
             difficultyHistory.Pop();
             flagComboModel.UndoPlayerMovement();
             // An undo always costs exactly one point, whatever the undone placement earned.
@@ -122,11 +122,12 @@ namespace H.Games.Tower
 
             newParameters.speed = CalculateNewSpeed(factor);
 
-            // While the history is shorter than the scripted list, the side comes from
-            // startingSides at the current depth, so undoing replays the same side.
-            if (difficultyHistory.Count < startingSides.Count)
+            // While fewer movements than the scripted list are recorded, the side comes from
+            // startingSides at the current depth (the initial entry aside), so undoing replays
+            // the same side.
+            if (difficultyHistory.Count - 1 < startingSides.Count)
             {
-                newParameters.rightPositionSpawn = startingSides[difficultyHistory.Count];
+                newParameters.rightPositionSpawn = startingSides[difficultyHistory.Count - 1];
             }
             else
             {
