@@ -166,6 +166,13 @@ namespace Tower.Tests
             Assert.Equal(Below.transform.position.y + 1, Top.transform.position.y, 2);
             Assert.Equal(Width(Below), Width(Top), 2);
             Assert.Equal(1, play.Count("[audio] undo"));
+
+            play.DropAt(1.5f);
+            play.DropAt(2.7f);
+            long coins = HCommon.Shop.GetSoftCurrency();
+            play.Do("undo");
+            Assert.Equal(1, play.Count("[audio] Locked"));
+            Assert.Equal(coins, HCommon.Shop.GetSoftCurrency());
         }
 
         [Fact]
@@ -189,6 +196,13 @@ namespace Tower.Tests
             Assert.Equal(0f, shade.color.a);
             play.Do("wait 3");
             Assert.Equal(1f, Time.timeScale);
+
+            play.DropAt(1.5f);
+            play.DropAt(2.7f);
+            long coins = HCommon.Shop.GetSoftCurrency();
+            play.Do("slow");
+            Assert.Equal(1, play.Count("[audio] Locked"));
+            Assert.Equal(coins, HCommon.Shop.GetSoftCurrency());
         }
 
         [Fact]
@@ -236,7 +250,7 @@ namespace Tower.Tests
             play.Do("wait 0.5");
             Assert.Equal(missed.transform.position.x, Segments.Skip(1).First().transform.position.x, 3);
             Assert.True(Get<GameplayController>().isActive);
-            Assert.Equal(6f, Find("Life2").transform.localScale.x, 2);
+            Assert.Equal(0f, Find("Life2").transform.localScale.x, 2);
         }
 
         [Fact]
@@ -362,6 +376,13 @@ namespace Tower.Tests
         [Fact]
         public void Decoration_colours_runs_and_adds_edges_roofs_windows_bricks_finishers_and_supports()
         {
+            using (var narrow = new Play())
+            {
+                narrow.Begin(2f);
+                narrow.DropAt(1.3f);
+                for (int i = 0; i < 6; i++) narrow.DropAt(0f);
+                Assert.Null(Find("Bricks(Clone)"));
+            }
             using var play = new Play();
             play.Begin(0.4f);
             for (int i = 0; i < 9; i++) play.DropAt(i % 3 == 0 ? 0f : 0.2f);

@@ -26,7 +26,9 @@ namespace H.Games.Tower
             // pop.
             if (transform.localScale.x == 0f)
             {
-                // Overshoots to double size for 0.13 s, then settles to 1 after that same delay.
+                // Overshoots to double size for 0.13 s, then settles to 1 after that same delay,
+                // fading back in after a hide.
+                image.DOFade(1f, 0.13f).SetEase(Ease.Linear);
                 transform.DOScale(2f, 0.13f).SetEase(Ease.Linear);
                 transform.DOScale(1f, 0.25f).SetEase(Ease.OutBack).SetDelay(0.13f);
             }
@@ -34,13 +36,13 @@ namespace H.Games.Tower
 
         public void AnimateHide()
         {
-            // The hide grows and fades the icon but leaves scale at 6 and alpha 0, so AnimateShow,
-            // needing zero scale, never brings it back.
+            // The hide grows and fades the icon, then leaves it at zero scale, so AnimateShow can
+            // bring it back.
             if (image.color.a != 0f)
             {
                 if (transform.localScale.x != 0f)
                 {
-                    transform.DOScale(6f, .4f).SetEase(Ease.OutSine);
+                    transform.DOScale(6f, .4f).SetEase(Ease.OutSine).OnComplete(() => transform.localScale = Vector3.zero);
                     image.DOFade(0f, 0.4f).SetEase(Ease.OutSine);
                 }
             }

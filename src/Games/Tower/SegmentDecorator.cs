@@ -315,8 +315,8 @@ namespace H.Games.Tower
             Transform bricks = Instantiate(bricksPrefab);
             Sprite sprite = bricksSprites[UnityEngine.Random.Range(0, bricksSprites.Count)];
 
-            // Keeps maximumBrickOffset clear of the floor's ends; a floor too narrow gives up,
-            // after the brick object has already been instantiated.
+            // Keeps maximumBrickOffset clear of the floor's ends; a floor too narrow gives up and
+            // drops the brick object made for it.
             float maximumOffset = currentTransform.localScale.x * currentSegment.size / 2f - maximumBrickOffset;
             Vector3 bricksPosition = bricks.transform.localPosition;
             float leftBrickWallX = currentTransform.position.x -
@@ -325,6 +325,7 @@ namespace H.Games.Tower
             currentTransform.localScale.x * currentSegment.size / 2f;
             if (maximumOffset <= 0)
             {
+                Destroy(bricks.gameObject);
                 return;
             }
 

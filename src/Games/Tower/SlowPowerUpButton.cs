@@ -126,7 +126,7 @@ namespace H.Games.Tower
 
 			// The shade drains from full to empty as remaining time falls, e.g. 2 of 8 seconds
 			// left gives 0.25.
-			this.shadeImage.fillAmount = 0f;
+			this.shadeImage.fillAmount = 1f;
 		}
 
 		private void Update()
@@ -146,7 +146,7 @@ namespace H.Games.Tower
 
 		private void Disable()
 		{
-			this.IsEnabled = true;
+			this.IsEnabled = false;
 		}
 
 		private bool isQuitting;

@@ -140,7 +140,7 @@ namespace H.Games.Tower
 
 		void Disable()
         {
-			IsEnabled = true;
+			IsEnabled = false;
         }
 		bool isQuitting;
 		/// <summary>
