@@ -87,8 +87,9 @@ namespace H.Games.Tower
 
                 if (segmentMargin <= stackController.minumumPerfectMargin)
                 {
-                    // Assumes PlayerMove spawns the next segment after a delay, during which the
-                    // margin check keeps being made.
+                    // PlayerMove spawns the next segment after a delay; the check waits for it in
+                    // OnSegmentSpawned instead of moving the same segment again.
+                    gameRunning = false;
                     gameplayController.PlayerMove();
                     automaticPlaysCount--;
                 }

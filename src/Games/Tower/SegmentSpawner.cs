@@ -56,8 +56,8 @@ namespace H.Games.Tower
             {
                 // The head start spawns near the previous floor, a quarter of the floor's width
                 // out, mirrored by side.
-                newPositionX = (segments.Peek().transform.position.x
-                + (newSegment.size * newSizeX / 4) - 0.1f)
+                newPositionX = segments.Peek().transform.position.x
+                + ((newSegment.size * newSizeX / 4) - 0.1f)
                 * (parameters.rightPositionSpawn ? 1 : -1);
             }
             else if (_continue)

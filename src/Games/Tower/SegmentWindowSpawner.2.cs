@@ -28,6 +28,11 @@ namespace H.Games.Tower
             GraphicPresetsProvider.OnVanityItemChanged += ReloadWindowSet;
         }
 
+        private void OnDestroy()
+        {
+            GraphicPresetsProvider.OnVanityItemChanged -= ReloadWindowSet;
+        }
+
         private void Start()
         {
             ReloadWindowSet();

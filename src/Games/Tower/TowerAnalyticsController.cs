@@ -35,9 +35,12 @@ namespace H.Games.Tower
             //General
             customEventData.AdditionalParameters[AnalyticsConst.PARAM_CHIPS] = (int)playerGameWalletSave.GameCurrency;
             // The count includes the game just started, because OnGameplayStart adds to it before
-            // calling the base.
-            customEventData.AdditionalParameters[AnalyticsConst.PARAM_GAMES] = (int)gameSaveData.GetGamesPlayed();
-            customEventData.AdditionalParameters[AnalyticsConst.PARAM_BEST_SCORE] = (int)gameSaveData.GetBestScore();
+            // calling the base. Without a game save both are left out.
+            if (gameSaveData != null)
+            {
+                customEventData.AdditionalParameters[AnalyticsConst.PARAM_GAMES] = (int)gameSaveData.GetGamesPlayed();
+                customEventData.AdditionalParameters[AnalyticsConst.PARAM_BEST_SCORE] = (int)gameSaveData.GetBestScore();
+            }
 
             //Statistics
             foreach (KeyValuePair<string, object> kvp in statisticsSaveData.BuildParametersDictionary())

@@ -70,11 +70,16 @@ namespace H.Games.Tower
 
             image.sprite = hiddenSprite;
             
-            transform.DOScale(scale, showAnimationDuration/2).SetEase(Ease.OutFlash).SetLoops(2, LoopType.Yoyo);    
+            // Running show tweens jump to their end first, so the pulse starts from the resting
+            // scale.
+            transform.DOKill(true);
+            image.DOKill(true);
+            
+            transform.DOScale(scale, hideAnimationDuration/2).SetEase(Ease.OutFlash).SetLoops(2, LoopType.Yoyo);    
             
             if (image.color.a == 0)
             {
-               image.DOFade(1, showAnimationDuration / 2).SetEase(Ease.OutFlash);
+               image.DOFade(1, hideAnimationDuration / 2).SetEase(Ease.OutFlash);
             }
          }
       }
