@@ -13,6 +13,17 @@ namespace Tower.Tests
     /// <summary>One test a job of the game, played from the start as a player plays it.</summary>
     public class JobTests
     {
+        /// <summary>Loses the run, then the power-up's button plays the locked sound and takes no coins.</summary>
+        static void LoseThenRefused(Play play, string command)
+        {
+            play.DropAt(1.5f);
+            play.DropAt(2.7f);
+            long coins = HCommon.Shop.GetSoftCurrency();
+            play.Do(command);
+            Assert.Equal(1, play.Count("[audio] Locked"));
+            Assert.Equal(coins, HCommon.Shop.GetSoftCurrency());
+        }
+
         [Fact]
         public void Start_opens_the_window_with_a_moving_floor_the_hint_the_best_score_and_priced_starters()
         {
@@ -167,12 +178,7 @@ namespace Tower.Tests
             Assert.Equal(Width(Below), Width(Top), 2);
             Assert.Equal(1, play.Count("[audio] undo"));
 
-            play.DropAt(1.5f);
-            play.DropAt(2.7f);
-            long coins = HCommon.Shop.GetSoftCurrency();
-            play.Do("undo");
-            Assert.Equal(1, play.Count("[audio] Locked"));
-            Assert.Equal(coins, HCommon.Shop.GetSoftCurrency());
+            LoseThenRefused(play, "undo");
         }
 
         [Fact]
@@ -197,12 +203,7 @@ namespace Tower.Tests
             play.Do("wait 3");
             Assert.Equal(1f, Time.timeScale);
 
-            play.DropAt(1.5f);
-            play.DropAt(2.7f);
-            long coins = HCommon.Shop.GetSoftCurrency();
-            play.Do("slow");
-            Assert.Equal(1, play.Count("[audio] Locked"));
-            Assert.Equal(coins, HCommon.Shop.GetSoftCurrency());
+            LoseThenRefused(play, "slow");
         }
 
         [Fact]
