@@ -50,12 +50,12 @@ namespace H.Games.Tower
 
             if (changeAlpha && meshRenderer != null)
             {
-                float chutiIndicator = transform.position.y - mainCameraTransform.position.y;
-                if (chutiIndicator < 0f)
+                float heightAboveCamera = transform.position.y - mainCameraTransform.position.y;
+                if (heightAboveCamera < 0f)
                 {
                     // Fades only while below the camera center. With orthographicSize 5 and the
                     // object 2 units below, (5-2)/5 = 0.6 gives a blend of 0.4.
-                    float value = 1f - Mathf.Clamp01((Camera.main.orthographicSize - chutiIndicator * -1) / Camera.main.orthographicSize);
+                    float value = 1f - Mathf.Clamp01((Camera.main.orthographicSize - heightAboveCamera * -1) / Camera.main.orthographicSize);
                     meshRenderer.sharedMaterial.SetColor("_Color", Color.Lerp(Color.white, mainCamera.backgroundColor, value));
                 }
             }

@@ -103,9 +103,9 @@ namespace H.Games.Tower
             {
                 // Cost is computed again with the same inputs, so it matches the amount checked
                 // above.
-                int PowerUpCost = GetPowerUpCost(type, usageCount);
-                playerSaveController.RemoveCurrency(PowerUpCost);
-                LogBuyPowerUp(type, usageCount, PowerUpCost);
+                int powerUpCost = GetPowerUpCost(type, usageCount);
+                playerSaveController.RemoveCurrency(powerUpCost);
+                LogBuyPowerUp(type, usageCount, powerUpCost);
                 return true;
             }
             else

@@ -38,10 +38,10 @@ namespace H.Games.Tower
             currentFlagComboStatus = new FlagComboStatus();
             // Zero remainder means this move completes a flag interval; e.g. interval 5 and 10
             // moves gives 0, a flag.
-            int perfectFlagCount = perfectMoves.Count % parameters.segmentBetweenCount;
-            int perfectCount = CountPerfectFlags(perfectFlagCount);
+            int movesSinceFlag = perfectMoves.Count % parameters.segmentBetweenCount;
+            int perfectCount = CountPerfectFlags(movesSinceFlag);
 
-            if (perfectFlagCount == 0)
+            if (movesSinceFlag == 0)
             {
                 currentFlagComboStatus.flagAchieved = true;
 

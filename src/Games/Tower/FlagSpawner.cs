@@ -39,18 +39,18 @@ namespace H.Games.Tower
 
             float topHeight = segments.Peek().transform.position.y;
             float width = 0;
-            float construntX = 0;
+            float centerX = 0;
 
             // get big one of platforms
             if (top.localScale.x > previous.localScale.x)
             {
                 width = top.localScale.x * topMover.size;
-                construntX = top.position.x;
+                centerX = top.position.x;
             }
             else
             {
                 width = previous.localScale.x * topMover.size;
-                construntX = previous.position.x;
+                centerX = previous.position.x;
             }
 
             Transform sharedPrefab;
@@ -72,12 +72,12 @@ namespace H.Games.Tower
             Transform newLeftFlag = Transform.Instantiate(sharedPrefab);
 
             // The prefab's own Y is kept as an offset above the platform height.
-            newRightFlag.position = new Vector3(width / 2 + construntX, topHeight + newRightFlag.transform.position.y);
+            newRightFlag.position = new Vector3(width / 2 + centerX, topHeight + newRightFlag.transform.position.y);
             // The right flag tilts by -flagAngle and the left by +flagAngle, and the left sprite
             // is mirrored, so the pair leans outward symmetrically.
             newRightFlag.GetComponentInChildren<SpriteRenderer>().gameObject.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 360-flagAngle);
 
-            newLeftFlag.position = new Vector3(-width / 2 + construntX, topHeight + newLeftFlag.transform.position.y);
+            newLeftFlag.position = new Vector3(-width / 2 + centerX, topHeight + newLeftFlag.transform.position.y);
             newLeftFlag.GetComponentInChildren<SpriteRenderer>().gameObject.transform.rotation = Quaternion.Euler(0.0f, 0.0f, flagAngle);
             newLeftFlag.GetComponentInChildren<SpriteRenderer>().gameObject.transform.localScale = new Vector3(-1, 1, 1);
 

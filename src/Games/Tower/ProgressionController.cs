@@ -62,15 +62,15 @@ namespace H.Games.Tower
             difficultyHistory.Push(initialParameters);
 
             startingSides = new List<bool>();
-            bool boolean = lastTimeRightPositionSpawn;
+            bool rightSide = lastTimeRightPositionSpawn;
             // Each count in startingSimilarSideNumbers is a run of floors spawning from one side,
             // alternating per run. For example, [2,1] starting right gives left, left, right.
             foreach (int sidesCount in startingSimilarSideNumbers)
             {
-                boolean = !boolean;
+                rightSide = !rightSide;
                 for (int i = 0; i < sidesCount; i++)
                 {
-                    startingSides.Add(boolean);
+                    startingSides.Add(rightSide);
                 }
             }
 

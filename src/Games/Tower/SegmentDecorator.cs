@@ -115,7 +115,7 @@ namespace H.Games.Tower
             finisher.sprite = null;
         }
 
-        private bool ChoseCondgnation(bool enlarge, bool _continue)
+        private bool ChoseCondignation(bool enlarge, bool _continue)
         {
             // Starts a new condignation when the top width leaves the current range, the run is
             // full, on an enlarge or continue, or after an undo or start.
@@ -158,7 +158,7 @@ namespace H.Games.Tower
 
             // This local shadows the field; the field itself is reset in
             // FinishPreviousCondignation.
-            bool change = ChoseCondgnation(enlarge, _continue);
+            bool change = ChoseCondignation(enlarge, _continue);
             segmentsInCondignation++;
 
             if (change)
@@ -204,7 +204,7 @@ namespace H.Games.Tower
             // Each support spans half the width difference between this floor and the one below,
             // in world units.
             float distanceByX = Mathf.Abs(underTransform.localScale.x - setTransform.localScale.x) * setSegment.size;
-            float supportA = distanceByX / 2f;
+            float supportSize = distanceByX / 2f;
             SegmentSupport leftSupport = Instantiate<SegmentSupport>(supportPrefab);
             SegmentSupport rightSupport = Instantiate<SegmentSupport>(supportPrefab);
             leftSupport.sprite = reinforcementSprite;
@@ -212,10 +212,10 @@ namespace H.Games.Tower
 
             // Supports smaller than one unit are scaled down to that size. Otherwise only the left
             // one is mirrored, at prefab size.
-            if (supportA < 1f)
+            if (supportSize < 1f)
             {
-                leftSupport.transform.localScale = new Vector3(-supportA, supportA, 1);
-                rightSupport.transform.localScale = new Vector3(supportA, supportA, 1);
+                leftSupport.transform.localScale = new Vector3(-supportSize, supportSize, 1);
+                rightSupport.transform.localScale = new Vector3(supportSize, supportSize, 1);
             }
             else
             {
@@ -280,19 +280,18 @@ namespace H.Games.Tower
             segmentsInCondignation = 0;
             // Index 1 of the stack is the floor just below the new top, which gets the finisher
             // cap.
-            SegmentMover upperSegment = segments.Skip(1).First();
-            SegmentFinisher underFinisher = upperSegment.GetComponentInChildren<SegmentFinisher>();
+            SegmentMover underSegment = segments.Skip(1).First();
+            SegmentFinisher underFinisher = underSegment.GetComponentInChildren<SegmentFinisher>();
             underFinisher.sprite = finisher;
 
             if (_continue)
             {
                 SegmentMover currentSegment = segments.Peek();
-                SegmentMover upperOldSegment = segments.Skip(1).First();
                 // On continue, the new floor is reset to full width, so the finisher is rescaled
                 // by the width ratio. For example, widths 1 and 0.5 double it.
                 float newSizeX = underFinisher.transform.localScale.x *
                 (currentSegment.transform.localScale.x /
-                upperOldSegment.transform.localScale.x);
+                underSegment.transform.localScale.x);
                 underFinisher.transform.localScale = new Vector3(newSizeX, underFinisher.transform.localScale.y);
             }
         }

@@ -12,7 +12,7 @@ namespace H.Games.Tower
     public class SegmentWindowSpawner : Singleton<SegmentWindowSpawner>
     {
         private List<WindowSet> windowSets;
-        private CurrentWindowParameters currentWindowparameters;
+        private CurrentWindowParameters currentWindowParameters;
         private Stack<SegmentMover> segments;
         private SegmentDecorator segmentDecorator;
 
@@ -38,7 +38,7 @@ namespace H.Games.Tower
             ReloadWindowSet();
             segments = Singleton<SegmentSpawner>.GetInstance().segments;
             segmentDecorator = Singleton<SegmentDecorator>.GetInstance();
-            currentWindowparameters = new CurrentWindowParameters();
+            currentWindowParameters = new CurrentWindowParameters();
             // Needs the stack to hold at least one segment here, because ChoseNewSet peeks at the
             // top one.
             NewCondignation();
@@ -66,7 +66,7 @@ namespace H.Games.Tower
             for (int i = 0; i < windowSets.Count; i++)
             {
                 //Chose set different from the current set and fitting the size requirements
-                if (currentWindowparameters.setNumber != i && segments.Peek().transform.localScale.x <= windowSets[i].maxWindowSizes && segments.Peek().transform.localScale.x >= windowSets[i].minWindowSizes)
+                if (currentWindowParameters.setNumber != i && segments.Peek().transform.localScale.x <= windowSets[i].maxWindowSizes && segments.Peek().transform.localScale.x >= windowSets[i].minWindowSizes)
                 {
                     availableSets.Add(i);
                 }
@@ -86,7 +86,7 @@ namespace H.Games.Tower
             // Throws when no set's size range covers the current width, so the presets have to
             // cover every reachable scale.
             if (availableSets.Count == 0) throw new Exception("No sets to random from!");
-            currentWindowparameters.setNumber = availableSets[UnityEngine.Random.Range(0, availableSets.Count)];
+            currentWindowParameters.setNumber = availableSets[UnityEngine.Random.Range(0, availableSets.Count)];
         }
 
 
@@ -98,15 +98,15 @@ namespace H.Games.Tower
 
             // Sets that are not maxSize get windows only on every other floor, and none on a floor
             // whose style just changed.
-            if (!windowSets[currentWindowparameters.setNumber].maxSize)
+            if (!windowSets[currentWindowParameters.setNumber].maxSize)
             {
                 // Needs at least two segments on the stack, or First throws.
                 SegmentMover segmentBelow = segments
                 .Skip(1)
                 .First();
 
-                SegmentWindow[] windowsIneSegmentsBelow = segmentBelow.GetComponentsInChildren<SegmentWindow>();
-                if (windowsIneSegmentsBelow.Length > 0 || condignationChanged)
+                SegmentWindow[] windowsInSegmentBelow = segmentBelow.GetComponentsInChildren<SegmentWindow>();
+                if (windowsInSegmentBelow.Length > 0 || condignationChanged)
                 {
                     return;
                 }
@@ -114,11 +114,11 @@ namespace H.Games.Tower
 
             SegmentWindow window;
 
-            float windowWith;
+            float windowWidth;
             float xPosition;
             int numberOfWindowsInSegment;
 
-            if (!windowSets[currentWindowparameters.setNumber].maxSize)
+            if (!windowSets[currentWindowParameters.setNumber].maxSize)
             {
                 // Fits as many windowSize slots as the width allows after the two margins. Width
                 // 10, margin 1 and size 2 give 4 windows, each 2 wide. If the space is below one
@@ -126,16 +126,16 @@ namespace H.Games.Tower
                 // nothing.
                 numberOfWindowsInSegment = Mathf.FloorToInt((segment.localScale.x * topSegment.size - chosenCondignation.windowMargin * 2) / chosenCondignation.windowSize);
 
-                windowWith = (segment.localScale.x * topSegment.size - chosenCondignation.windowMargin * 2) / numberOfWindowsInSegment;
+                windowWidth = (segment.localScale.x * topSegment.size - chosenCondignation.windowMargin * 2) / numberOfWindowsInSegment;
                 // Moves from the segment's left edge past the margin to the centre of the first
                 // slot.
-                xPosition = segment.position.x - (segment.localScale.x * topSegment.size / 2) + chosenCondignation.windowMargin + windowWith / 2;
+                xPosition = segment.position.x - (segment.localScale.x * topSegment.size / 2) + chosenCondignation.windowMargin + windowWidth / 2;
             }
             else
             {
                 numberOfWindowsInSegment = 1;
 
-                windowWith = segment.localScale.x * topSegment.size;
+                windowWidth = segment.localScale.x * topSegment.size;
                 // For a single window the x is the left edge and not the centre, so the max-size
                 // prefab is expected to be anchored on its left.
                 xPosition = segment.position.x - (segment.localScale.x * topSegment.size / 2);
@@ -143,7 +143,7 @@ namespace H.Games.Tower
 
             Vector3 windowPosition = Vector3.zero;
             List<int> availableWindowModels = new List<int>();
-            List<WindowModel> windowModels = windowSets[currentWindowparameters.setNumber].windowModels;
+            List<WindowModel> windowModels = windowSets[currentWindowParameters.setNumber].windowModels;
             for (int i = 0; i < windowModels.Count; i++)
             {
                 // Models are filtered by localScale.x only, while the window count above uses the
@@ -157,7 +157,7 @@ namespace H.Games.Tower
             for (int i = 0; i < numberOfWindowsInSegment; i++)
             {
                 windowPosition = new Vector3(0, segment.position.y, segment.position.z);
-                windowPosition.x = xPosition + (i * windowWith);
+                windowPosition.x = xPosition + (i * windowWidth);
                 // Throws if no model in the set covers the current scale.
                 WindowModel windowModel = windowModels[availableWindowModels[UnityEngine.Random.Range(0, availableWindowModels.Count)]];
 
@@ -179,10 +179,9 @@ namespace H.Games.Tower
                 // Adds to the prefab's own offset before parenting, so the offset is kept.
                 newWindow.position += windowPosition;
                 newWindow.parent = segment;
-                newWindow.parent = segment;
                 
-                if(windowSets[currentWindowparameters.setNumber].maxSize)
-                    newWindow.localScale = new Vector3(topSegment.size / windowSets[currentWindowparameters.setNumber].resizeValue, newWindow.localScale.y, newWindow.localScale.z);
+                if(windowSets[currentWindowParameters.setNumber].maxSize)
+                    newWindow.localScale = new Vector3(topSegment.size / windowSets[currentWindowParameters.setNumber].resizeValue, newWindow.localScale.y, newWindow.localScale.z);
             }
 
         }

@@ -21,7 +21,7 @@ namespace H.Games.Tower
 		/// <summary>
 		/// The share button is hidden during play and shown only after a loss.
 		/// </summary>
-		private void OnGameplayPrepare(bool _contunue)
+		private void OnGameplayPrepare(bool _continue)
 		{
 			Color tempColor = this.button.image.color;
 			tempColor.a = 0f;

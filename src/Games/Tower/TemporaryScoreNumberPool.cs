@@ -92,9 +92,9 @@ namespace H.Games.Tower
             var mover = currentSegmentTransform.GetComponent<SegmentMover>();
 
             // Picks a random side, either +1 or -1; the praise text goes to the opposite side
-            // (reverse2) so the two pop-ups do not overlap.
-            float reverse = Random.Range(0f, 1f) > 0.5f ? 1 : -1;
-            float reverse2 = reverse * -1;
+            // (textSide) so the two pop-ups do not overlap.
+            float numberSide = Random.Range(0f, 1f) > 0.5f ? 1 : -1;
+            float textSide = numberSide * -1;
             int fontSize;
             // Limits are checked in ascending order, so smallLimit <= mediumLimit <= bigLimit must
             // hold; otherwise the larger sizes are never reached.
@@ -117,26 +117,26 @@ namespace H.Games.Tower
             var xCoord = Random.Range(xMin, xMax);
             var yCoord = Random.Range(yMin, yMax);
 
-            var xCoord2 = Random.Range(xMin, xMax);
-            var yCoord2 = Random.Range(yMin + textAddition, yMax + textAddition);
+            var textXCoord = Random.Range(xMin, xMax);
+            var textYCoord = Random.Range(yMin + textAddition, yMax + textAddition);
 
             float rot = Random.Range(rotMin, rotMax);
 
             // The number lands up to half the segment's scaled width from its centre plus a random
             // offset, on the chosen side; the world point is turned into screen space for the UI.
-            var pos = Camera.main.WorldToScreenPoint(new Vector2(currentSegmentTransform.position.x + (Random.Range(0, currentSegmentTransform.localScale.x * mover.size / 2) + xCoord) * reverse, currentSegmentTransform.position.y + yCoord));
+            var numberPosition = Camera.main.WorldToScreenPoint(new Vector2(currentSegmentTransform.position.x + (Random.Range(0, currentSegmentTransform.localScale.x * mover.size / 2) + xCoord) * numberSide, currentSegmentTransform.position.y + yCoord));
             // The text uses only up to a quarter of the width and is raised by textAddition,
             // keeping it nearer the centre and above the number.
-            var pos2 = Camera.main.WorldToScreenPoint(new Vector2(currentSegmentTransform.position.x + (Random.Range(0, currentSegmentTransform.localScale.x * mover.size / 4) + xCoord2) * reverse2, currentSegmentTransform.position.y + yCoord2));
+            var textPosition = Camera.main.WorldToScreenPoint(new Vector2(currentSegmentTransform.position.x + (Random.Range(0, currentSegmentTransform.localScale.x * mover.size / 4) + textXCoord) * textSide, currentSegmentTransform.position.y + textYCoord));
 
             // The rotation is negated together with the side sign, so pop-ups on either side tilt
             // in mirror fashion.
-            numberView.Animate(pointsAchieved, new Vector2(pos.x, pos.y), fontSize, (rot * reverse) * -1);
-            var good = GetStringBasedOnFactor(factor);
-            if(good != string.Empty)
+            numberView.Animate(pointsAchieved, new Vector2(numberPosition.x, numberPosition.y), fontSize, (rot * numberSide) * -1);
+            var praise = GetStringBasedOnFactor(factor);
+            if(praise != string.Empty)
             {
                 // The last argument requests particles only for a perfect placement.
-                textView.Animate(good, new Vector2(pos2.x, pos2.y), fontSize, (rot * reverse2) * -1, factor == 1f);
+                textView.Animate(praise, new Vector2(textPosition.x, textPosition.y), fontSize, (rot * textSide) * -1, factor == 1f);
             }
         }
         /// <summary>

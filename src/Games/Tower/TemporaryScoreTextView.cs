@@ -66,11 +66,11 @@ namespace H.Games.Tower
         /// <summary>
         /// Animates the phrase.
         /// </summary>
-        public void Animate(string good, Vector2 position,int fontSize, float rotation = 0f, bool particles = false)
+        public void Animate(string praise, Vector2 position,int fontSize, float rotation = 0f, bool particles = false)
         {
             latchedPosition = Camera.main.ScreenToWorldPoint(position);
             rootRotateTransform.rotation = Quaternion.Euler(0f, 0f, rotation);
-            text.text = good;
+            text.text = praise;
             text.fontSize = fontSize;
 
             canvasGroup.alpha = 1f;
