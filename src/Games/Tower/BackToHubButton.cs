@@ -20,7 +20,6 @@ namespace H.Games.Tower
         void Awake()
         {
             Destroy(gameObject);
-            return;
         }
 
         void Start()
@@ -33,8 +32,6 @@ namespace H.Games.Tower
             gameplayController.GameplayPrepare += OnGameplayPrepare;
             gameplayController.GamePaused += OnGameplayPaused;
             gameplayController.GameUnpaused += OnGameplayUnpaused;
-
-            return;
         }
 
         /// <summary>
@@ -49,10 +46,7 @@ namespace H.Games.Tower
             transform.DOScaleY(0f, AnimationConstants.MENU_SHOW_DURATION / 2f).SetEase(Ease.InBack).SetDelay(AnimationConstants.MENU_SHOW_DURATION / 2f).OnComplete(() =>
             {
                 transform.position = targetPosition.position;
-                return;
             });
-
-            return;
         }
 
         void OnGameplayLost()
@@ -68,8 +62,6 @@ namespace H.Games.Tower
             // width follows from 3/4 for 0.35 of it, finishing past the full duration.
             transform.DOScaleY(1f, AnimationConstants.GAMEPLAY_PREPARE_DURATION / 4f).SetEase(Ease.OutBack).SetDelay(AnimationConstants.GAMEPLAY_PREPARE_DURATION / 2f);
             transform.DOScaleX(1f, AnimationConstants.GAMEPLAY_PREPARE_DURATION * 0.7f / 2f).SetEase(Ease.OutBack).SetDelay(AnimationConstants.GAMEPLAY_PREPARE_DURATION * 3f / 4f);
-
-            return;
         }
 
         /// <summary>
@@ -81,8 +73,6 @@ namespace H.Games.Tower
             DOTween.Kill(transform);
             transform.DOScaleX(0.2f, AnimationConstants.MENU_SHOW_DURATION * 0.7f).SetEase(Ease.InBack);
             transform.DOScaleY(0f, AnimationConstants.MENU_SHOW_DURATION / 2f).SetEase(Ease.InBack).SetDelay(AnimationConstants.MENU_SHOW_DURATION / 2f);
-
-            return;
         }
 
         void OnGameplayPaused()
@@ -92,8 +82,6 @@ namespace H.Games.Tower
             transform.localScale = new Vector3(0.2f, 0f);
             transform.DOScaleY(1f, AnimationConstants.GAMEPLAY_PREPARE_DURATION / 4f).SetEase(Ease.OutBack).SetDelay(AnimationConstants.GAMEPLAY_PREPARE_DURATION / 2f);
             transform.DOScaleX(1f, AnimationConstants.GAMEPLAY_PREPARE_DURATION * 0.7f / 2f).SetEase(Ease.OutBack).SetDelay(AnimationConstants.GAMEPLAY_PREPARE_DURATION * 3f / 4f);
-
-            return;
         }
 
         public void OnDestroy()
@@ -111,8 +99,6 @@ namespace H.Games.Tower
         public void OnClick()
         {
             HCommon.Game.QuitGame();
-
-            return;
         }
     }
 }

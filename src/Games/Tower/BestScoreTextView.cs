@@ -15,12 +15,11 @@ namespace H.Games.Tower
         }
 
         /// <summary>
-        /// The narrowing cast wraps best scores above int.MaxValue; the second argument is a flag
-        /// the initial SetValue omits.
+        /// The second argument animates the change; the initial SetValue omits it.
         /// </summary>
         private void OnBestScoreChanged(long bestScore)
         {
-            valueField.SetValue((int)bestScore, true);
+            valueField.SetValue(bestScore, true);
         }
 
         void OnDestroy()

@@ -36,7 +36,7 @@ namespace H.Games.Tower
             if (button.interactable)
             {
                 DOTween.Kill(transform);
-                transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.2f).SetEase(Ease.OutBack);
+                transform.DOLocalRotate(Vector3.zero, 0.2f).SetEase(Ease.OutBack);
             }
         }
     }

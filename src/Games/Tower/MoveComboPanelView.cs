@@ -46,7 +46,7 @@ namespace H.Games.Tower
             {
                 // Bar width is proportional to remaining combo time, e.g. full width 400 with 1.5
                 // of 3 seconds left gives 200.
-                this.barTransform.sizeDelta = new Vector2((float)(barFullWidth * this.moveComboModel.currentMoveComboStatus.comboTimeLeft / this.moveComboModel.currentMoveComboStatus.maxComboTimeThisTime), this.barTransform.sizeDelta.y);
+                this.barTransform.sizeDelta = new Vector2(barFullWidth * this.moveComboModel.currentMoveComboStatus.comboTimeLeft / this.moveComboModel.currentMoveComboStatus.maxComboTimeThisTime, this.barTransform.sizeDelta.y);
             }
 
             // Green channel follows the bar's fill ratio, so the bar shifts from white toward

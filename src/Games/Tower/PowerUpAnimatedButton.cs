@@ -48,7 +48,7 @@ namespace H.Games.Tower
                     this.transform.DOScale(new Vector3(1f, 1f), 0.21f).SetEase(Ease.OutBack);
                     this.transform.DOLocalRotate(new Vector3(0f, 0f, 6f), 0.07f).SetEase(Ease.Linear);
                     this.transform.DOLocalRotate(new Vector3(0f, 0f, -9f), 0.07f).SetEase(Ease.Linear).SetDelay(7f / 100f);
-                    this.transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.07f).SetEase(Ease.Linear).SetDelay(14f / 100f);
+                    this.transform.DOLocalRotate(Vector3.zero, 0.07f).SetEase(Ease.Linear).SetDelay(14f / 100f);
                 }
                 else
                 {
@@ -57,7 +57,7 @@ namespace H.Games.Tower
                     this.transform.DOScale(new Vector3(1f, 1f), 0.1f).SetEase(Ease.OutBack);
                     this.transform.DOLocalRotate(new Vector3(0f, 0f, 5f), 0.03f).SetEase(Ease.Linear);
                     this.transform.DOLocalRotate(new Vector3(0f, 0f, -8f), 0.03f).SetEase(Ease.Linear).SetDelay(3f / 100f);
-                    this.transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.03f).SetEase(Ease.Linear).SetDelay(6f / 100f);
+                    this.transform.DOLocalRotate(Vector3.zero, 0.03f).SetEase(Ease.Linear).SetDelay(6f / 100f);
                 }
             }
         }

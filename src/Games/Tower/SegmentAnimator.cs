@@ -87,7 +87,6 @@ namespace H.Games.Tower
         {
             var particles = Instantiate(lifeSavedParticlesPrefab, transform);
             var shape = particles.shape;
-            var main = particles.main;
             shape.radius = 5f * transform.localScale.x;
             particles.Play();
         }

@@ -66,7 +66,7 @@ namespace H.Games.Tower
             // Input stays blocked until the sequence completes, so a placement can't happen
             // mid-undo.
             playerInputController.Block();
-            thrownSegment.AnimateUndo((Random.Range(0f, 1f) > 0.5f ? true : false));
+            thrownSegment.AnimateUndo(Random.Range(0f, 1f) > 0.5f);
 
             Transform mainTransform = mainSegment.transform;
             // Stops any running tweens on the surviving floor before it moves down and reshapes.

@@ -27,7 +27,7 @@ namespace H.Games.Tower
             float randomDelayed = UnityEngine.Random.Range(0f, RANDOM_DELAY);
             mTransform.DOScale(new Vector3(0.3f, 1, 1), ANIMATION_DURATION).SetEase(Ease.OutBack).SetDelay(randomDelayed);
             // The second tween is delayed until the first one ends, so the two never overlap.
-            mTransform.DOScale(new Vector3(1, 1, 1), ANIMATION_DURATION).SetEase(Ease.OutBack).SetDelay(ANIMATION_DURATION + randomDelayed);
+            mTransform.DOScale(Vector3.one, ANIMATION_DURATION).SetEase(Ease.OutBack).SetDelay(ANIMATION_DURATION + randomDelayed);
         }
 
         public Sprite sprite

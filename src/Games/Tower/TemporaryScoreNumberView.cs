@@ -83,7 +83,6 @@ namespace H.Games.Tower
             // again about 0.5 s after it starts.
             canvasGroup.DOFade(0f, 0.35f).SetEase(Ease.InFlash).SetDelay(0.15f);
 
-            var numberOfAchievements = 1;
             float delay = UnityEngine.Random.Range(0f, 0.15f);
             float jumpVerticalProportion = UnityEngine.Random.Range(0.4f, 0.85f);
             rootMoveTransform.localPosition = Vector3.zero;
@@ -91,7 +90,7 @@ namespace H.Games.Tower
             rootMoveTransform.DOKill();
             // Rises by 0.4 to 0.85 of the root's width over 0.5 to 0.65 s; the random extra time
             // staggers pop-ups that appear together.
-            rootMoveTransform.DOLocalMoveY(numberOfAchievements * jumpVerticalProportion * rootMoveTransform.sizeDelta.x, 0.5f + delay).SetEase(Ease.Linear);
+            rootMoveTransform.DOLocalMoveY(jumpVerticalProportion * rootMoveTransform.sizeDelta.x, 0.5f + delay).SetEase(Ease.Linear);
             rootMoveTransform.DOScale(1f,0.5f+delay).SetEase(Ease.Linear);
         }
         void Update()

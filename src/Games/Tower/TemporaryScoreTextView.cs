@@ -76,7 +76,7 @@ namespace H.Games.Tower
             canvasGroup.alpha = 1f;
 
             // Starts at zero scale so the text pops up from nothing.
-            rootMoveTransform.localScale = new Vector3(0f, 0f);
+            rootMoveTransform.localScale = Vector3.zero;
             rootMoveTransform.localPosition = Vector3.zero;
             rootMoveTransform.DOKill();
             // Grows to 1.2 over 0.2 s, then after a 0.4 s delay shrinks to zero over 0.15 s, so

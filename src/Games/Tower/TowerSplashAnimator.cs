@@ -17,7 +17,7 @@ namespace H.Games.Tower
 			float segmentTime = animationTime * 0.25f;
 			Vector3 angles = new Vector3(0f, 0f, rotationAmount);
 
-			Sequence sequence = DG.Tweening.DOTween.Sequence();
+			Sequence sequence = DOTween.Sequence();
 			sequence.Append(transform.DOLocalRotate(angles * -1f, segmentTime).SetEase(Ease.OutSine));
 			sequence.Append(transform.DOLocalRotate(angles, segmentTime * 2f).SetEase(Ease.InOutSine));
 			sequence.Append(transform.DOLocalRotate(Vector3.zero, segmentTime).SetEase(Ease.InSine));

@@ -46,7 +46,7 @@ namespace H.Games.Tower
             
             // The yoyo with two loops goes out and back, so each pulse takes showAnimationDuration
             // in total and ends at the starting scale.
-            transform.DORotate(new Vector3(0,0), showAnimationDuration/2).SetEase(Ease.OutFlash).SetLoops(2, LoopType.Yoyo);
+            transform.DORotate(Vector3.zero, showAnimationDuration/2).SetEase(Ease.OutFlash).SetLoops(2, LoopType.Yoyo);
             transform.DOScale(scale, showAnimationDuration/2).SetEase(Ease.OutFlash).SetLoops(2, LoopType.Yoyo);
             image.sprite = shownSprite;
 

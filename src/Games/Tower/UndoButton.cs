@@ -72,7 +72,7 @@ namespace H.Games.Tower
 			// Shows the cost of the first use, at use count 0.
 			coinCount.SetValue(currencyController.GetPowerUpCost(type, 0));
 
-			TowerSaveData save = HCommon.Save.GetGameSave<TowerSaveData>();
+			HCommon.Save.GetGameSave<TowerSaveData>();
 			HCommon.Shop.OnSoftCurrencyUpdate += OnCurrencyCountChanged;
 
 			segmentSpawner.OnSegmentSpawned += OnSegmentSpawned;
